@@ -1,0 +1,12 @@
+namespace SimpleJSON
+{
+	public static class JSON
+	{
+		/// <summary>
+		/// Static entry point; all parsing happens in JSONNode.Parse.
+		/// </summary>
+		public static JSONNode Parse(string aJSON){
+			return JSONNode.Parse(aJSON); 
+		}
+	}
+}
