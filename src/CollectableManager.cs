@@ -68,8 +68,8 @@ public class CollectableManager : MonoBehaviour
         if (spawnCollectables && Mathf.Abs(GameManager.Instance.distance - lastDistanceSpawned) >= spawnDistance)
         {
             SpawnCollectable();
+            CalculateDistance();
         }
-        CalculateDistance();
     }
 
     public void SpawnObstacle(int lane)

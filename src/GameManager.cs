@@ -183,6 +183,8 @@ public class GameManager : MonoBehaviour
         startTime = Time.time;
         lifes = startingLifes;
         score = 0;
+        distance = 0;
+        ScoreMultiplier = 1;
         collectableSpeed = collectableStartSpeed;
         State = SpawnState.Collectables;
         // Here the extra is 0 to eventRandomExtra-1, so 15 to 19 s.
