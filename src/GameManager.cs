@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameManager : MonoBehaviour
 {
-    public const string SERVER_IP = "http://10.18.30.51:9000/";
+    public static string SERVER_IP = "http://10.18.30.51:9000/";
     public char[] Inputchars;
     public static GameManager Instance;
     public Character character;

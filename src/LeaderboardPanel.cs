@@ -29,7 +29,7 @@ public class LeaderboardPanel : PanelBase
     /// request is pending.
     /// </summary>
     IEnumerator GetLeaderborad () {
-        WWW www = new WWW( "http://203.0.113.10:9000/" + LeaderboardURL );
+        WWW www = new WWW( GameManager.SERVER_IP + LeaderboardURL );
         yield return www;
 
         // Null if the body is not a JSON array, which makes res.Count throw.

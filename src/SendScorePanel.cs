@@ -42,7 +42,7 @@ public class SendScorePanel : PanelBase
         content["date"] = 999;
 
         // Passing a body makes WWW send a POST.
-        WWW www = new WWW("http://203.0.113.10:9000/" + ServeService, Encoding.UTF8.GetBytes(content.ToString()));
+        WWW www = new WWW(GameManager.SERVER_IP + ServeService, Encoding.UTF8.GetBytes(content.ToString()));
         yield return www;
 
         Debug.Log("response " + www.text);

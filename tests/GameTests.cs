@@ -8,12 +8,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The game played through the start's scene and its typed commands.</summary>
-public class GameTests
+/// <summary>A fresh scene of the start, played through its typed commands.</summary>
+public class SceneTest
 {
     protected readonly Session session;
 
-    public GameTests()
+    public SceneTest()
     {
         // EventManager keeps its handlers for the whole process, as in Unity: each scene gets a fresh one.
         typeof(EventManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -47,8 +47,11 @@ public class GameTests
         return Until(screen => screen.Contains("panel: LosePanel"), "wait 0.5");
     }
 
-    static int Lives(string screen) => Regex.Matches(screen, @"life\d: life").Count;
+    protected static int Lives(string screen) => Regex.Matches(screen, @"life\d: life").Count;
+}
 
+public class GameTests : SceneTest
+{
     [Fact]
     public void MenuStartsAGame()
     {
