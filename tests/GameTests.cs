@@ -83,7 +83,7 @@ public class GameTests : SceneTest
     {
         Run("StartGameButton", "OnGotItButton");
         Assert.DoesNotContain("collectable:", Run("wait 24"));
-        var match = Regex.Match(Until(s => s.Contains("collectable:")), @"collectable: lane (\d), ([-\d.]+)");
+        var match = Regex.Match(Until(s => s.Contains("collectable:")), @"collectable: lane (\d)");
         Until(s => float.Parse(Regex.Match(s, @"collectable: lane \d, ([-\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture) < 2.5f);
         // Reached while still moving, the catch is perfect.
         Run(match.Groups[1].Value == "1" ? "left" : "right");
