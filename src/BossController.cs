@@ -62,8 +62,8 @@ public class BossController : MonoBehaviour
         currentPatterCount = 10 + beaten * 2;
         currentLine = 0;
         // The int max of Random.Range is exclusive, so this pick draws from beaten+2 patterns and
-        // the later picks in Update draw from beaten+3.
-        currentPattern = UnityEngine.Random.Range(0, beaten + 2);
+        // the later picks in Update draw from beaten+3, never more than patternCount.
+        currentPattern = UnityEngine.Random.Range(0, Mathf.Min(beaten + 2, patternCount));
         // Drawn once per wave, so the mirroring applies to every pattern in that wave.
         coinFlip = UnityEngine.Random.Range(0, 2) == 1;
         iTween.MoveTo(bossGameobject.gameObject, iTween.Hash("position", inAnchor.transform.position, "time", 1f, "easeType", iTween.EaseType.easeOutExpo));
@@ -121,7 +121,7 @@ public class BossController : MonoBehaviour
             {
                 currentPatterCount--;
                 currentLine = 0;
-                currentPattern = UnityEngine.Random.Range(0, beaten + 3);
+                currentPattern = UnityEngine.Random.Range(0, Mathf.Min(beaten + 3, patternCount));
             }
         }
 

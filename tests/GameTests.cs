@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -45,6 +46,16 @@ public class SceneTest
         session.game.lifes = 1;
         session.game.State = SpawnState.Wall;
         return Until(screen => screen.Contains("panel: LosePanel"), "wait 0.5");
+    }
+
+    /// <summary>Runs the commands and returns what was logged meanwhile.</summary>
+    protected string Logged(params string[] commands)
+    {
+        var (error, log) = (Console.Error, new StringWriter());
+        Console.SetError(log);
+        try { Run(commands); }
+        finally { Console.SetError(error); }
+        return log.ToString();
     }
 
     protected static int Lives(string screen) => Regex.Matches(screen, @"life\d: life").Count;
@@ -123,6 +134,8 @@ public class GameTests : SceneTest
     {
         Run("StartGameButton", "OnGotItButton");
         Assert.Equal(8, session.boss.patternCount);
+        // Waves past those the shipped patterns cover still draw among them.
+        session.boss.beaten = 20;
         session.game.State = SpawnState.Boss;
         Assert.Contains("boss", Run("wait 1"));
         var screen = Until(s => s.Contains("obstacle:"));
@@ -132,6 +145,7 @@ public class GameTests : SceneTest
             || Enumerable.Range(0, 5).Where(l => p.pattern[4 - l][0]).SequenceEqual(lanes));
         screen = Until(s => Lives(s) < 3, "wait 0.1");
         Assert.Equal(2, Lives(screen));
+        Assert.DoesNotContain("Exception", Logged("wait 3"));
     }
 
     [Fact]
