@@ -51,6 +51,7 @@ public class WallController : MonoBehaviour
 		else if(_state != SpawnState.Wall)
 		{
 			wallObj.gameObject.SetActive(false);
+			inAnim = false;
 			MenuManager.Instance.ingamePanel.ShowArrows();
 		}
 	}

@@ -127,6 +127,13 @@ public class GameTests : SceneTest
         session.game.State = SpawnState.Wall;
         screen = Until(s => !s.Contains("wall:"));
         Assert.Equal(2, Lives(screen));
+
+        // A retry while the wall slides ends the slide, so the next wall comes again.
+        session.game.State = SpawnState.Wall;
+        Assert.Matches(@"wall: [12]\d\.\d ahead", Run("wait 3.5", "OnPauseButton"));
+        Run("OnRetryButton");
+        session.game.State = SpawnState.Wall;
+        Assert.Contains("wall: 30.0 ahead", Run("wait 0.1"));
     }
 
     [Fact]
