@@ -32,7 +32,7 @@ public class LeaderboardPanel : PanelBase
         WWW www = new WWW( GameManager.SERVER_IP + LeaderboardURL );
         yield return www;
 
-        // Null if the body is not a JSON array, which makes res.Count throw.
+        // Null if the body is not a JSON array, e.g. when the server is unreachable: no rows then.
         JSONArray res = JSON.Parse( www.text ) as JSONArray;
 
         // Old rows are destroyed before new ones are built, so reopening never duplicates them.
@@ -40,6 +40,7 @@ public class LeaderboardPanel : PanelBase
             Destroy( p.gameObject );
         }
         playerBrackets.Clear();
+        if (res == null) yield break;
 
         for (int i = 0; i < res.Count; i++) {
             PlayerBracket bracket = Instantiate<PlayerBracket>(playerBracket);

@@ -55,5 +55,10 @@ public class LeaderboardTests : SceneTest, IDisposable
         Assert.Contains("position: 1\n  name: P10", screen);
         Assert.DoesNotContain("name: P0", screen);
         Assert.Contains("panel: MainPanel", Run("OnBackButton"));
+
+        // With the server gone the list is emptied, and nothing throws.
+        server.Stop();
+        Assert.DoesNotContain("Exception", Logged("OnLeaderboardButton", "wait 0.1"));
+        Assert.DoesNotContain("position:", session.Screen());
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the SimpleJSON plug-in's node classes: JSON is parsed and written by System.Text.Json.
+// Stand-in for the SimpleJSON plug-in's node classes: JSON is parsed and written by System.Text.Json;
+// text that is no JSON parses to a string node.
 using System.Text.Json.Nodes;
 
 namespace SimpleJSON
@@ -15,7 +16,11 @@ namespace SimpleJSON
             _ => new JSONNode { node = node },
         };
 
-        public static JSONNode Parse(string aJSON) => Wrap(JsonNode.Parse(aJSON));
+        public static JSONNode Parse(string aJSON)
+        {
+            try { return Wrap(JsonNode.Parse(aJSON)); }
+            catch (System.Text.Json.JsonException) { return aJSON; }
+        }
 
         public JSONNode this[string aKey]
         {
