@@ -9,8 +9,7 @@ public class IngamePanel : PanelBase
     public Image rightButton, leftButton;
 
     /// <summary>
-    /// Handlers are added on each Open and never removed, so every reopen adds another
-    /// subscription.
+    /// Handlers are removed before they are added, so reopening keeps one subscription.
     /// </summary>
     public override void Open() {
         base.Open();
@@ -18,7 +17,9 @@ public class IngamePanel : PanelBase
         uiMultiplier.text = "x" + GameManager.Instance.ScoreMultiplier.ToString();
         SetLife();
 
+        EventManager.Instance.OnScoreMultiplier -= OnScoreMultiplier;
         EventManager.Instance.OnScoreMultiplier += OnScoreMultiplier;
+        EventManager.Instance.OnLoseLife -= SetLife;
         EventManager.Instance.OnLoseLife += SetLife;
     }
 
