@@ -139,14 +139,14 @@ public class GameManager : MonoBehaviour
         {
             MenuManager.Instance.ingamePanel.ShowArrows();
             // The event countdown runs only in the Collectables state, so it pauses during boss
-            // and wall events.
+            // and wall events, and it stops with the game after a loss.
             if (currentEventTime <= 0)
             {
                 TriggerEvent();
             }
             else
             {
-                currentEventTime -= Time.deltaTime;
+                currentEventTime -= Time.deltaTime * globalSpeedMultiplier;
             }
         }
     }

@@ -196,6 +196,7 @@ public class GameTests : SceneTest
     [Fact]
     public void LetterPickersWrapBothWays()
     {
+        session.game.eventInterval = 15;
         Run("StartGameButton", "OnGotItButton");
         Lose();
         var screen = Run("OnNextPageButton");
@@ -206,6 +207,8 @@ public class GameTests : SceneTest
         screen = Run("OnIncreaseLetter 2");
         Assert.Contains("secondLetter: B", screen);
         Assert.Contains("thirdLetter: A", screen);
+        // After the loss no wall comes to take the player off the initials.
+        Assert.Contains("panel: SendScorePanel", Run("wait 30"));
     }
 
     [Fact]
