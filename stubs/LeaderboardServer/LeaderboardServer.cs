@@ -33,7 +33,6 @@ public class LeaderboardServer
             catch (HttpListenerException) { return; }
             var request = context.Request;
             var answer = "not found";
-            context.Response.StatusCode = 404;
             lock (results)
             {
                 if (request.HttpMethod == "POST" && request.Url.AbsolutePath == "/leaderboard/add_result")
@@ -45,8 +44,8 @@ public class LeaderboardServer
                 else if (request.HttpMethod == "GET" && request.Url.AbsolutePath == "/leaderboard/get_result")
                     answer = new JsonArray(results.OrderByDescending(r => r.score)
                         .Select(r => (JsonNode)new JsonObject { ["username"] = r.name, ["score"] = r.score }).ToArray()).ToJsonString();
-                if (answer != "not found") context.Response.StatusCode = 200;
             }
+            context.Response.StatusCode = answer == "not found" ? 404 : 200;
             var bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.OutputStream.Write(bytes);
             context.Response.Close();
