@@ -26,8 +26,8 @@ public class WallController : MonoBehaviour
 	{
 		iTween.PunchPosition(Camera.main.gameObject,
 		                     iTween.Hash (
-							"amount", Vector3.one * Singleton<VisualParameters>.Instance.hitShakePower,
-							"time", Singleton<VisualParameters>.Instance.cameraShakeAnimTime
+							"amount", Vector3.one * VisualParameters.Instance.hitShakePower,
+							"time", VisualParameters.Instance.cameraShakeAnimTime
 						 ));
 
 		var hitFX = Instantiate(hitEffect.gameObject).GetComponent<ParticleSystem>();
