@@ -75,7 +75,7 @@ public class CollectableManager : MonoBehaviour
     public void SpawnObstacle(int lane)
     {
         Vector3 spawnPosition = new Vector3(GameManager.Instance.lanes[lane], spawnPoint.position.y, spawnPoint.position.z);
-        var newObj = (Collectable)Instantiate(obstaclePrefab, spawnPosition, Quaternion.identity);
+        var newObj = Instantiate(obstaclePrefab, spawnPosition, Quaternion.identity);
         newObj.Init(diePoint.transform.position, OnObstacleHit, OnDestroyObstacle);
         aliveObstacles.Add(newObj);
     }
@@ -121,7 +121,7 @@ public class CollectableManager : MonoBehaviour
         }
         else
         {
-            newObj = (Collectable)Instantiate(collectablePref, spawnPosition, Quaternion.identity);
+            newObj = Instantiate(collectablePref, spawnPosition, Quaternion.identity);
         }
 
         newObj.Init(diePoint.transform.position, OnCollect, OnDestroyCollectable);
