@@ -50,7 +50,6 @@ public class SpriteAnimation : MonoBehaviour
         {
             // Get Bounds
             if ( m_object != null && m_object.sprite != null ) {
-                var center = m_object.sprite.textureRect.center;
                 float fWidth = m_object.sprite.texture.width;
                 float fHeight = m_object.sprite.texture.height;
                 // Center minus half width is the left edge, e.g. center 96 and width 64 give 64,
